@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class LoadAnimation : MonoBehaviour
+{
+    // Start is called before the first frame update
+    public void Start()
+    {
+        
+    }
+    
+}

@@ -1,0 +1,12 @@
+using System.IO;
+using TMPro;
+using UnityEngine;
+
+public static class Logger
+{
+    public static void Log(string s)
+    {
+        File.WriteAllText(Application.dataPath + "/ooo.txt", s);
+    }
+
+}

@@ -1,0 +1,54 @@
+using System.Runtime.Serialization.Formatters.Binary;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using SFB;
+
+public static class SaveManager
+{
+
+    public static void Save()
+    {
+        try
+        {
+            String path = Application.dataPath + "\\User.data";
+            BinaryFormatter bf = new BinaryFormatter();
+            FileStream file = File.Create(path);
+            bf.Serialize(file, FentaVo.t.values);
+            file.Close();
+        }
+        catch
+        {
+        }
+    }
+    public static void Load()
+    {
+        try
+        {
+            String path = Application.dataPath + "\\User.data";
+            BinaryFormatter bf = new BinaryFormatter();
+            using (FileStream file = File.Open(path, FileMode.Open))
+            {
+                FentaVo.t.values = (SaveManager.Values)bf.Deserialize(file);
+            }
+        }
+        catch
+        {
+            SaveManager.Save();
+        }
+    }
+
+    [Serializable]
+    public class Values
+    {
+        public Dictionary<String, Values.CharacterData> datas;
+        [Serializable]
+        public class CharacterData
+        {
+            public String Name;
+            public float Love;
+        }
+    }
+
+}

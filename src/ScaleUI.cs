@@ -1,0 +1,16 @@
+using TMPro;
+using UnityEngine;
+
+public class ScaleUI : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}
