@@ -153,8 +153,8 @@ public class CharacterHandler : MonoBehaviour
         cubicParameter.r_ArmRightLower = string.IsNullOrEmpty(Meta["R_ArmRightLower"]) ? null : draw.Find(Meta["R_ArmRightLower"]).GetComponent<CubismRenderer>();
 
         //CharacterSettings
-        cubicParameter.RibbonType = System.Convert.ToBoolean(Meta["HasRibbon"]) ? FentaVo.CubicParameter.RibbonStyle.AWOO : 0;
-        cubicParameter.WingType = System.Convert.ToBoolean(Meta["HasWings"]) ? FentaVo.CubicParameter.WingStyle.OWO : 0;
+        cubicParameter.RibbonType = System.Convert.ToBoolean(Meta["HasRibbon"]) ? FentaVo.CubicParameter.RibbonStyle.Enabled : 0;
+        cubicParameter.WingType = System.Convert.ToBoolean(Meta["HasWings"]) ? FentaVo.CubicParameter.WingStyle.Both : 0;
 
     }
     public static List<ExternalModelEntry> Externals = new List<ExternalModelEntry>();

@@ -5,7 +5,6 @@ using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using Live2D.Cubism.Framework.Json;
-using UnityEngine.Events;
 
 public class ExternalModelEntry
 {

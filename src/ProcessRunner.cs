@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 public static class ProcessRunner
 {
-    public static List<ProcessItem> myProcessesList;
+    public static List<ProcessItem> myProcessesList = new List<ProcessItem>();
 
     [Serializable]
     public class ProcessItem

@@ -1123,7 +1123,7 @@ namespace FentaVo
                 {
                     // Entries are separated by '<' and fields within an entry by '>'. Each entry
                     // needs at least seven fields (0 to 6), and field 3 must be an integer.
-                    browseList = (await wc.DownloadStringTaskAsync(new Uri("https://api.mascot-app.example/Packages"))).Split(new char[] { '<' });
+                    browseList = (await wc.DownloadStringTaskAsync(new Uri(Environment.GetEnvironmentVariable("MASCOT_PACKAGES_URL") ?? "https://api.mascot-app.example/Packages"))).Split(new char[] { '<' });
                 }
                 wc.Dispose();
                 // A tab switch during the download cancels this token. The method then stops

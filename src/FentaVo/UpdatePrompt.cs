@@ -101,7 +101,7 @@ namespace FentaVo
                 }
                 catch { }
 
-                var onlineData = await new System.Net.Http.HttpClient().GetAsync("https://updates.example/Version.txt");
+                var onlineData = await new System.Net.Http.HttpClient().GetAsync(Environment.GetEnvironmentVariable("MASCOT_VERSION_URL") ?? "https://updates.example/Version.txt");
                 string[] data = (await onlineData.Content.ReadAsStringAsync()).Split(new[] { '\r', '\n' });
 
                 // Only the first line of each file is compared; any mismatch or absent local
