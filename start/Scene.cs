@@ -34,7 +34,7 @@ namespace FentaVo
         /// The character stands at the world origin; all positions are in world units, the view
         /// spanning -1 to 1.
         /// </summary>
-        public static BrickCodeAnimator Build()
+        public static (BrickCodeAnimator Brick, SysTray Tray) Build()
         {
             Player.Clear();
             new GameObject("Main Camera").AddComponent<Camera>();
@@ -100,8 +100,7 @@ namespace FentaVo
             canvas.AddComponent<CanvasManager>().EventSystem = new GameObject("EventSystem");
             brick.loveMeter = canvas.AddComponent<LoveMeterUI>();
             new GameObject("Request").AddComponent<ValvanixRequest>();
-            new GameObject("Tray").AddComponent<SysTray>();
-            return brick;
+            return (brick, new GameObject("Tray").AddComponent<SysTray>());
         }
 
         static Transform Part(string name, Transform parent, float x, float y)

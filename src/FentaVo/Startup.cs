@@ -17,7 +17,8 @@ namespace FentaVo
 
         /// <summary>
         /// Runs on the caller's thread. The first call starts a separate thread that owns the
-        /// settings form and its message loop, and later calls only show that existing form again.
+        /// settings form and its message loop, and later calls only show that existing form again,
+        /// on the form's own thread.
         /// useBlur is recomputed on every call, so ShowForm and HideForm follow the latest check.
         /// </summary>
         public static async void Prompt()
@@ -39,7 +40,7 @@ namespace FentaVo
             // form is constructed will reach context while it is still null.
             if (isStarted)
             {
-                context.ShowForm();
+                context.Invoke(new Action(context.ShowForm));
                 return;
             }
 
