@@ -9,7 +9,6 @@ public class EngineTests : SceneTest
     public void ProgramComesUpAndShowsOneRendererPerLook()
     {
         var (brick, tray) = Start();
-        TrayMenu(tray);
         Assert.True(Get<NotifyIcon>(tray.context, "notifyIcon").Visible);
         Assert.True(IsWindowVisible(WindowsSetting.MyIntPtr));
 

@@ -64,6 +64,8 @@ public class SceneTest : IDisposable
         Scene.Load();
         var scene = Scene.Build();
         Frames(2);
+        // The tray comes up on its own thread; Mono's text measuring must not run on two at once.
+        WaitFor(() => scene.Tray.context != null);
         return scene;
     }
 
@@ -115,11 +117,7 @@ public class SceneTest : IDisposable
         }
     }
 
-    protected static ContextMenuStrip TrayMenu(SysTray tray)
-    {
-        WaitFor(() => tray.context != null);
-        return Get<ContextMenuStrip>(tray.context, "ContextMenu");
-    }
+    protected static ContextMenuStrip TrayMenu(SysTray tray) => Get<ContextMenuStrip>(tray.context, "ContextMenu");
 
     /// <summary>The maker's server stand-in serving a folder on 127.0.0.1; returns its address.</summary>
     protected string Serve(string folder)
