@@ -62,7 +62,6 @@ namespace UnityEngine
                 mousePosition = new Vector3(cursor.X - r.Left, r.Bottom - cursor.Y, 0);
 
                 Time.deltaTime = deltaTime = Math.Min(deltaTime, 0.3333f);
-                Time.time += deltaTime;
                 foreach (var b in Behaviours<MonoBehaviour>().Where(b => !b.started))
                 {
                     b.started = true;
