@@ -67,10 +67,11 @@ namespace UnityEngine
                     b.started = true;
                     Call(b, "Start");
                 }
+                var stepped = Behaviours<MonoBehaviour>();
                 for (fixedTime += deltaTime; fixedTime >= Time.fixedDeltaTime; fixedTime -= Time.fixedDeltaTime)
                 {
                     Time.deltaTime = Time.fixedDeltaTime;
-                    foreach (var b in Behaviours<MonoBehaviour>()) Call(b, "FixedUpdate");
+                    foreach (var b in stepped) Call(b, "FixedUpdate");
                 }
                 Time.deltaTime = deltaTime;
                 SendPointerEvents();
