@@ -15,7 +15,7 @@ using Application = UnityEngine.Application;
 public class PackageTests : SceneTest
 {
     /// <summary>A package's meta file and folder; a character package holds a model file made from the default meta.</summary>
-    static void MakePackage(string folder, string name, string type)
+    internal static void MakePackage(string folder, string name, string type)
     {
         Directory.CreateDirectory(Path.Combine(folder, name));
         File.WriteAllText(Path.Combine(folder, name + ".meta"), $"{name}>1.0>Someone>{type}>A {name}>>https://example.org/{name}");

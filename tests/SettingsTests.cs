@@ -53,17 +53,23 @@ public class SettingsTests : SceneTest
     [Fact]
     public void EveryChangeIsSavedAndShownAfterARestart()
     {
+        PackageTests.MakePackage(DesktopAwoo.Utils.Packages.Folder, "Wolf", "1");
+        DesktopAwoo.Utils.Packages.Load();
         var form = new Startup.SettingsForm();
         Get<CheckBox>(form, "cb_Stars").Checked = false;
         Get<ComboBox>(form, "cb_Doze_Gesture").SelectedIndex = 1;
+        Get<ComboBox>(form, "cb_Character").SelectedIndex = 1;
         Assert.False(s.FX.Stars);
         Assert.Equal(1, s.Gesture.Doze);
 
         ResetSettings();
-        q.Load();
+        s.CharacterChanged = false; // as in a new process
+        var look = Start().Brick.cubicParameter;
         form = new Startup.SettingsForm();
         Assert.False(Get<CheckBox>(form, "cb_Stars").Checked);
         Assert.Equal(1, Get<ComboBox>(form, "cb_Doze_Gesture").SelectedIndex);
+        Assert.Equal(1, Get<ComboBox>(form, "cb_Character").SelectedIndex);
+        Assert.Same(CharacterHandler.Instance.ExternalModel.gameObject, look.model.gameObject);
     }
 
     [Fact]
@@ -89,8 +95,10 @@ public class SettingsTests : SceneTest
     public void LoadWithoutASettingsFileKeepsTheSettings()
     {
         s.General.WindowSize = 2;
+        s.ValueUpdated = s.CharacterChanged = false;
         q.Load();
         Assert.Equal(2, s.General.WindowSize);
+        Assert.True(s.ValueUpdated && s.CharacterChanged);
         Assert.False(File.Exists(Data + "/Settings.data"));
     }
 }

@@ -12,7 +12,7 @@ namespace FentaVo
     /// </summary>
     public static class s
     {
-        // Raised by the settings window, cleared by LoadPreferences.
+        // Raised by the settings window and q.Load; LoadPreferences clears ValueUpdated.
         public static bool ValueUpdated, ResetWindowSetting, CharacterChanged;
 
         public static class General
@@ -74,7 +74,8 @@ namespace FentaVo
         }
 
         /// <summary>
-        /// With no settings file the defaults stay. Loaded values are applied on the next frame.
+        /// With no settings file the defaults stay. The loaded values, or the defaults, and the
+        /// chosen character are applied on the next frame.
         /// </summary>
         public static void Load()
         {
@@ -86,11 +87,11 @@ namespace FentaVo
                 foreach (var field in Fields())
                     if (values.TryGetValue(field.DeclaringType.Name + "." + field.Name, out var value))
                         field.SetValue(null, value);
-                s.ValueUpdated = true;
             }
             catch
             {
             }
+            s.ValueUpdated = s.CharacterChanged = true;
         }
     }
 
