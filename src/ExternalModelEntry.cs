@@ -49,7 +49,7 @@ public class ExternalModelEntry
 		byte[] ChibimodelInBytes = new byte[i_modelSize];
 		Array.Copy(bytes, 8 + i_headerSize, ChibimodelInBytes, 0, i_modelSize);
 
-		BinaryFormatter BF = new BinaryFormatter();
+		BinaryFormatter BF = new BinaryFormatter { Binder = new ModelBinder() };
 		ChibiModel = (ChibiModel3)BF.Deserialize(new MemoryStream(ChibimodelInBytes));
 
 	}
@@ -57,6 +57,20 @@ public class ExternalModelEntry
     {
 		ChibiModel = null;
 
+	}
+	/// <summary>
+	/// A model file may come from anyone: only the model data's own types are read from it, and
+	/// any other type stops the load before it is built.
+	/// </summary>
+	class ModelBinder : System.Runtime.Serialization.SerializationBinder
+	{
+		public override Type BindToType(string assemblyName, string typeName)
+		{
+			Type type = typeof(ChibiModel3).Assembly.GetType(typeName);
+			if (type == null || type.Namespace != typeof(ChibiModel3).Namespace)
+				throw new System.Runtime.Serialization.SerializationException("Not model data: " + typeName);
+			return type;
+		}
 	}
 
 }

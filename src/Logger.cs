@@ -5,7 +5,7 @@ public static class Logger
 {
     public static void Log(string s)
     {
-        File.WriteAllText(Application.dataPath + "/ooo.txt", s);
+        File.AppendAllText(Application.dataPath + "/ooo.txt", s + System.Environment.NewLine);
     }
 
 }

@@ -29,11 +29,11 @@ public static class ProcessRunner
             process.StartInfo = StartInfo;
             process.Start();
 
+            process.OutputDataReceived += OnOutputDataReceived;
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
-            process.OutputDataReceived += OnOutputDataReceived;
 
-            await new Task(() =>
+            await Task.Run(() =>
             {
                 process.WaitForExit();
             });

@@ -10,6 +10,7 @@ public class ValvanixRequest : MonoBehaviour
 
     public static ValvanixRequest Instance;
     private AudioClip _Audio;
+    private bool _Done;
 
     public static async Task<AudioClip> GetAudioAsync(string url, AudioType audioType)
     {
@@ -18,7 +19,7 @@ public class ValvanixRequest : MonoBehaviour
         request.RequestAudioClip(url, audioType);
         await Task.Run(() =>
         {
-            while (request._Audio == null)
+            while (!request._Done)
             {
                 Task.Delay(200).Wait();
             }
@@ -58,6 +59,8 @@ public class ValvanixRequest : MonoBehaviour
             {
                 _Audio = DownloadHandlerAudioClip.GetContent(request);
             }
+            // A failed download ends the wait too, with no clip.
+            _Done = true;
         }
     }
 }

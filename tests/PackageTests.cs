@@ -52,8 +52,15 @@ public class PackageTests : SceneTest
         string served = TempFolder(), built = TempFolder();
         MakePackage(built, "Wolf", "1");
         ZipFile.CreateFromDirectory(built, Path.Combine(served, "Wolf.zip"));
-        Environment.SetEnvironmentVariable("MASCOT_PACKAGES_URL", Serve(served) + "Packages");
+        string url = Serve(served);
+        Environment.SetEnvironmentVariable("MASCOT_PACKAGES_URL", url + "Missing");
         var form = new Startup.SettingsForm();
+        Click(Get<Label>(form, "lbl_PackagesBrowser"));
+        WaitFor(() => Get<Label>(form, "lbl_IsLoading").Text == "Could not load", pumpMessages: true);
+
+        // The next open fetches it again: a catalogue that ends with its separator.
+        File.WriteAllText(Path.Combine(served, "Catalogue"), $"Wolf>1.0>Someone>1>A Wolf>{url}Wolf.zip>https://example.org/Wolf<");
+        Environment.SetEnvironmentVariable("MASCOT_PACKAGES_URL", url + "Catalogue");
         Click(Get<Label>(form, "lbl_PackagesBrowser"));
         WaitFor(() => Get<Label>(form, "lbl_IsLoading").Text == "", pumpMessages: true);
         Assert.Equal(new[] { "Wolf" }, Listed(form));
@@ -93,12 +100,21 @@ public class PackageTests : SceneTest
     {
         string served = TempFolder();
         File.WriteAllText(Path.Combine(served, "Version.txt"), "2.0\nnotes");
-        Environment.SetEnvironmentVariable("MASCOT_VERSION_URL", Serve(served) + "Version.txt");
+        string url = Serve(served);
+        Environment.SetEnvironmentVariable("MASCOT_VERSION_URL", url + "Version.txt");
         Environment.CurrentDirectory = TempFolder();
         Assert.Equal("No new updates :3", Check("2.0"));
 
         File.WriteAllText("CoreUpdater.exe", "#!/bin/sh\ntouch updated\n");
         System.Diagnostics.Process.Start("chmod", "+x CoreUpdater.exe").WaitForExit();
+        // An error status or no server: no version to compare, so no update.
+        foreach (var failing in new[] { url + "Missing.txt", "http://127.0.0.1:1/Version.txt" })
+        {
+            Environment.SetEnvironmentVariable("MASCOT_VERSION_URL", failing);
+            Assert.Equal("Could not check for updates", Check("1.0"));
+        }
+        Assert.False(File.Exists("updated"));
+        Environment.SetEnvironmentVariable("MASCOT_VERSION_URL", url + "Version.txt");
         bool ended = false;
         Action quit = () => ended = true;
         Application.quitting += quit;
@@ -131,7 +147,7 @@ public class PackageTests : SceneTest
     }
 
     [Fact]
-    public void MetaWithTooFewFieldsAndABrokenModelFileThrow()
+    public void MetaWithTooFewFieldsABrokenModelFileAndOtherDataInAModelFileThrow()
     {
         Directory.CreateDirectory(Packages.Folder);
         File.WriteAllText(Packages.Folder + "/Bad.meta", "Bad>1.0>Someone");
@@ -139,5 +155,10 @@ public class PackageTests : SceneTest
         var broken = Path.GetTempFileName();
         File.WriteAllBytes(broken, new byte[] { 100, 0, 0, 0, 4, 0, 0, 0, 1, 2 });
         Assert.Throws<ArgumentException>(() => new ExternalModelEntry { AssetPath = broken }.LoadMeta());
+        // Data of any type but the model's is not read.
+        var other = new MemoryStream();
+        new BinaryFormatter().Serialize(other, new System.Collections.ArrayList { "Param0" });
+        File.WriteAllBytes(broken, BitConverter.GetBytes(0).Concat(BitConverter.GetBytes((int)other.Length)).Concat(other.ToArray()).ToArray());
+        Assert.Throws<System.Runtime.Serialization.SerializationException>(() => new ExternalModelEntry { AssetPath = broken }.LoadModel());
     }
 }

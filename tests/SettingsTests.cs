@@ -33,6 +33,7 @@ public class SettingsTests : SceneTest
     {
         var preferences = TrayMenu(Start().Tray).Items[0];
         preferences.PerformClick();
+        Startup.Prompt(); // a second call before the form is built
         WaitFor(() => Startup.context != null && Startup.context.Visible);
         var form = Startup.context;
         Assert.Equal(System.Drawing.Color.Gainsboro, form.BackColor);

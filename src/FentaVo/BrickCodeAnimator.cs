@@ -95,10 +95,10 @@ namespace FentaVo
         {
             if (!OverrideBrick)
             {
-                // The centre is scaled by 2 before subtracting and the result is normalised to
-                // length 30, so the look angle depends only on direction and never exceeds 30; a
-                // cursor far away gives the same angle as one just off to the side.
-                A = ((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) - (Vector2)Center.transform.position * 2).normalized * 30;
+                // The direction from the centre to the cursor is normalised to length 30, so the
+                // look angle depends only on direction and never exceeds 30; a cursor far away
+                // gives the same angle as one just off to the side.
+                A = ((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) - (Vector2)Center.transform.position).normalized * 30;
             }
             else
             {

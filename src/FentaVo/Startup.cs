@@ -24,9 +24,10 @@ namespace FentaVo
         public static async void Prompt()
         {
             int p;
-            // The blur path needs Windows 10 build 1803 or later. On any other version, or an
-            // older build, the form uses a plain grey background and no sidebar overlay.
-            if ((JCS.OSVersionInfo.MajorVersion != 10) || (JCS.OSVersionInfo.BuildVersion < 1803))
+            // The blur path needs Windows 10 version 1803 (build 17134) or later. On any other
+            // version, or an older build, the form uses a plain grey background and no sidebar
+            // overlay.
+            if ((JCS.OSVersionInfo.MajorVersion != 10) || (JCS.OSVersionInfo.BuildVersion < 17134))
             {
                 p = 0;
             }
@@ -37,10 +38,10 @@ namespace FentaVo
             useBlur = (p != 0) ? true : false;
 
             // isStarted is set before the thread starts. A second call that arrives before the
-            // form is constructed will reach context while it is still null.
+            // form's window exists shows nothing: the form is shown once its loop starts.
             if (isStarted)
             {
-                context.Invoke(new Action(context.ShowForm));
+                if (context != null && context.IsHandleCreated) context.Invoke(new Action(context.ShowForm));
                 return;
             }
 
@@ -49,9 +50,10 @@ namespace FentaVo
             // then. The form and every control it creates belong to this pool thread.
             await System.Threading.Tasks.Task.Run(() =>
             {
-                // These two calls must come before any form is created on this thread.
+                // These two calls must come before any form is created on this thread. The second
+                // throws on a pool thread that held an earlier window; the tray set it already.
                 Application.EnableVisualStyles();
-                Application.SetCompatibleTextRenderingDefault(false);
+                try { Application.SetCompatibleTextRenderingDefault(false); } catch (InvalidOperationException) { }
                 context = new SettingsForm();
                 Application.Run(context);
             });
@@ -1044,9 +1046,11 @@ namespace FentaVo
                 GetWorkshopList((ctSource = new CancellationTokenSource()).Token);
             }
 
+            /// <summary>Disposes the rows; the loading label stays for the next list.</summary>
             void ClearPackagesList()
             {
-                pnl_PackagesList.Controls.Clear();
+                for (int i = pnl_PackagesList.Controls.Count - 1; i >= 0; i--)
+                    if (pnl_PackagesList.Controls[i] != lbl_IsLoading) pnl_PackagesList.Controls[i].Dispose();
             }
 
             /// <summary>
@@ -1111,22 +1115,31 @@ namespace FentaVo
             }
 
             /// <summary>
-            /// async void: an exception from the download or the parsing is not returned to any
-            /// caller. The catalogue is fetched once and cached in browseList for later opens of
-            /// the Browse tab.
+            /// async void: a failed download shows a message in place of the list, and an
+            /// exception from the parsing is not returned to any caller. The catalogue is fetched
+            /// once and cached in browseList for later opens of the Browse tab.
             /// </summary>
             private async void RangeWorkshopList(CancellationToken cancellationToken)
             {
                 lbl_IsLoading.Text = "Loading";
 
-                WebClient wc = new WebClient();
                 if (browseList == null)
                 {
                     // Entries are separated by '<' and fields within an entry by '>'. Each entry
-                    // needs at least seven fields (0 to 6), and field 3 must be an integer.
-                    browseList = (await wc.DownloadStringTaskAsync(new Uri(Environment.GetEnvironmentVariable("MASCOT_PACKAGES_URL") ?? "https://api.mascot-app.example/Packages"))).Split(new char[] { '<' });
+                    // needs at least seven fields (0 to 6), and field 3 must be an integer; a
+                    // trailing '<' leaves no empty entry.
+                    try
+                    {
+                        using (WebClient wc = new WebClient())
+                            browseList = (await wc.DownloadStringTaskAsync(new Uri(Environment.GetEnvironmentVariable("MASCOT_PACKAGES_URL") ?? "https://api.mascot-app.example/Packages"))).Split(new char[] { '<' }, StringSplitOptions.RemoveEmptyEntries);
+                    }
+                    catch (WebException)
+                    {
+                        // Offline or refused: the next open of the tab fetches the catalogue again.
+                        if (!cancellationToken.IsCancellationRequested) lbl_IsLoading.Text = "Could not load";
+                        return;
+                    }
                 }
-                wc.Dispose();
                 // A tab switch during the download cancels this token. The method then stops
                 // before adding rows, so the stale results do not mix into the new list.
                 if (cancellationToken.IsCancellationRequested) return;
@@ -1416,12 +1429,12 @@ namespace FentaVo
 
             void btn_Close_MouseEnter(object sender, EventArgs e)
             {
-                btn_Close.BackgroundImage = ic_XDown;
+                btn_Close.BackgroundImage = ic_XHover;
             }
 
             void btn_Close_MouseDown(object sender, MouseEventArgs e)
             {
-                btn_Close.BackgroundImage = ic_XHover;
+                btn_Close.BackgroundImage = ic_XDown;
             }
 
             void btn_Close_MouseUp(object sender, MouseEventArgs e)

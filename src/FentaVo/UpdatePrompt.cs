@@ -25,10 +25,12 @@ namespace FentaVo
 
             IsOpen = true;
             // The form gets its own message loop on a pool thread, independent of the tray thread.
+            // The text rendering default throws on a pool thread that held an earlier window, such
+            // as the last update window; the tray set it already.
             await Task.Run(() =>
             {
                 Application.EnableVisualStyles();
-                Application.SetCompatibleTextRenderingDefault(false);
+                try { Application.SetCompatibleTextRenderingDefault(false); } catch (InvalidOperationException) { }
 
                 Application.Run(new UpdateForm());
             });
@@ -101,8 +103,18 @@ namespace FentaVo
                 }
                 catch { }
 
-                var onlineData = await new System.Net.Http.HttpClient().GetAsync(Environment.GetEnvironmentVariable("MASCOT_VERSION_URL") ?? "https://updates.example/Version.txt");
-                string[] data = (await onlineData.Content.ReadAsStringAsync()).Split(new[] { '\r', '\n' });
+                string[] data;
+                // An error status or an unreachable server is no version: nothing is updated.
+                try
+                {
+                    var onlineData = await new System.Net.Http.HttpClient().GetAsync(Environment.GetEnvironmentVariable("MASCOT_VERSION_URL") ?? "https://updates.example/Version.txt");
+                    data = (await onlineData.EnsureSuccessStatusCode().Content.ReadAsStringAsync()).Split(new[] { '\r', '\n' });
+                }
+                catch (System.Net.Http.HttpRequestException)
+                {
+                    ChangeText("Could not check for updates");
+                    return;
+                }
 
                 // Only the first line of each file is compared; any mismatch or absent local
                 // version counts as an update.
