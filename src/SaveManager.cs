@@ -14,7 +14,7 @@ public static class SaveManager
             String path = Application.dataPath + "\\User.data";
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Create(path);
-            bf.Serialize(file, FentaVo.t.values);
+            bf.Serialize(file, FentaVo.UserData.values);
             file.Close();
         }
         catch
@@ -29,7 +29,7 @@ public static class SaveManager
             BinaryFormatter bf = new BinaryFormatter();
             using (FileStream file = File.Open(path, FileMode.Open))
             {
-                FentaVo.t.values = (SaveManager.Values)bf.Deserialize(file);
+                FentaVo.UserData.values = (SaveManager.Values)bf.Deserialize(file);
             }
         }
         catch

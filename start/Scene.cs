@@ -25,7 +25,7 @@ namespace FentaVo
 
         public static void Load()
         {
-            q.Load();
+            SettingsFile.Load();
             SaveManager.Load();
             Packages.Load();
         }

@@ -23,7 +23,7 @@ public class SceneTest : IDisposable
 
     static SceneTest()
     {
-        q.Save();
+        SettingsFile.Save();
         File.Copy(Data + "/Settings.data", Defaults, true);
     }
 
@@ -36,7 +36,7 @@ public class SceneTest : IDisposable
         File.Delete(Data + "/Settings.data");
         File.Delete(Data + "/User.data");
         if (Directory.Exists(Data + "/Packages")) Directory.Delete(Data + "/Packages", true);
-        t.values.datas.Clear();
+        UserData.values.datas.Clear();
     }
 
     public void Dispose()
@@ -52,7 +52,7 @@ public class SceneTest : IDisposable
         string saved = Data + "/Settings.data";
         byte[] kept = File.Exists(saved) ? File.ReadAllBytes(saved) : null;
         File.Copy(Defaults, saved, true);
-        q.Load();
+        SettingsFile.Load();
         File.Delete(saved);
         if (kept != null) File.WriteAllBytes(saved, kept);
     }

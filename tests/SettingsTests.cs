@@ -60,11 +60,11 @@ public class SettingsTests : SceneTest
         Get<CheckBox>(form, "cb_Stars").Checked = false;
         Get<ComboBox>(form, "cb_Doze_Gesture").SelectedIndex = 1;
         Get<ComboBox>(form, "cb_Character").SelectedIndex = 1;
-        Assert.False(s.FX.Stars);
-        Assert.Equal(1, s.Gesture.Doze);
+        Assert.False(Settings.FX.Stars);
+        Assert.Equal(1, Settings.Gesture.Doze);
 
         ResetSettings();
-        s.CharacterChanged = false; // as in a new process
+        Settings.CharacterChanged = false; // as in a new process
         var look = Start().Brick.cubicParameter;
         form = new Startup.SettingsForm();
         Assert.False(Get<CheckBox>(form, "cb_Stars").Checked);
@@ -95,11 +95,11 @@ public class SettingsTests : SceneTest
     [Fact]
     public void LoadWithoutASettingsFileKeepsTheSettings()
     {
-        s.General.WindowSize = 2;
-        s.ValueUpdated = s.CharacterChanged = false;
-        q.Load();
-        Assert.Equal(2, s.General.WindowSize);
-        Assert.True(s.ValueUpdated && s.CharacterChanged);
+        Settings.General.WindowSize = 2;
+        Settings.ValueUpdated = Settings.CharacterChanged = false;
+        SettingsFile.Load();
+        Assert.Equal(2, Settings.General.WindowSize);
+        Assert.True(Settings.ValueUpdated && Settings.CharacterChanged);
         Assert.False(File.Exists(Data + "/Settings.data"));
     }
 }

@@ -4,7 +4,7 @@ using Xunit;
 
 public class TouchTests : SceneTest
 {
-    static float Love => t.values.datas.TryGetValue("Awoo", out var data) ? data.Love : 0;
+    static float Love => UserData.values.datas.TryGetValue("Awoo", out var data) ? data.Love : 0;
 
     [Fact]
     public void HeadPatExcitesPatsTiltsRaisesLoveAndSavesIt()
@@ -27,7 +27,7 @@ public class TouchTests : SceneTest
         Assert.False(brick.anime.GetBool("Patting"));
         Assert.Equal(0, brick.cubicParameter.AngleZSecondary);
         float love = Love;
-        t.values.datas.Clear();
+        UserData.values.datas.Clear();
         SaveManager.Load();
         Assert.Equal(love, Love);
     }
@@ -137,7 +137,7 @@ public class TouchTests : SceneTest
     [Fact]
     public void FallEndsAtOnceWithNoVelocity()
     {
-        s.Physics.VelocityMultiplier = 0;
+        Settings.Physics.VelocityMultiplier = 0;
         var (brick, bottom) = PullLeftHand();
         Press(false);
         Frames(1, 0.05f);
@@ -154,7 +154,7 @@ public class TouchTests : SceneTest
     [Fact]
     public void StillCursorDozesAfterTheDozeTimeAndMovingWakes()
     {
-        s.Gesture.Doze = 1;
+        Settings.Gesture.Doze = 1;
         var brick = Start().Brick;
         Frames(170, 1);
         Assert.False(brick.anime.GetBool("Dozing"));
@@ -168,7 +168,7 @@ public class TouchTests : SceneTest
     [Fact]
     public void DozeZeroNeverDozes()
     {
-        s.Gesture.Doze = 0;
+        Settings.Gesture.Doze = 0;
         var brick = Start().Brick;
         Frames(6000, 1);
         Assert.False(brick.anime.GetBool("Dozing"));

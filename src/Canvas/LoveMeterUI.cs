@@ -19,8 +19,8 @@ namespace DesktopAwoo.Canvas
             {
                 CharacterHandler handler = CharacterHandler.Instance;
                 string name = handler.CurrentIndex == -1 ? handler.DefualtMeta["Name"] : CharacterHandler.Externals[handler.CurrentIndex].Meta["Name"];
-                if (!t.values.datas.TryGetValue(name, out var data))
-                    t.values.datas[name] = data = new SaveManager.Values.CharacterData { Name = name };
+                if (!UserData.values.datas.TryGetValue(name, out var data))
+                    UserData.values.datas[name] = data = new SaveManager.Values.CharacterData { Name = name };
                 return data;
             }
         }

@@ -279,7 +279,7 @@ namespace FentaVo
             if (MoverState != BrickAction.None)
                 return;
 
-            if (s.FX.Stars)
+            if (Settings.FX.Stars)
                 anime.SetInteger("FXType", 1);
         }
         public void BellyRubExit()
@@ -445,7 +445,7 @@ namespace FentaVo
                 MoverState = BrickAction.None;
                 StopDrag = false;
                 cubicParameter.BodyRotation = 0;
-                anime.SetBool("Maple", s.FX.Maples);
+                anime.SetBool("Maple", Settings.FX.Maples);
             }
             HandLeftCollider.radius = 0.05f;
             DragAdditive = Vector2.zero;
@@ -567,7 +567,7 @@ namespace FentaVo
                 MoverState = BrickAction.None;
                 StopDrag = false;
                 cubicParameter.BodyRotation = 0;
-                anime.SetBool("Maple", s.FX.Maples);
+                anime.SetBool("Maple", Settings.FX.Maples);
             }
             HandRightCollider.radius = 0.05f;
             DragAdditive = Vector2.zero;
@@ -609,7 +609,7 @@ namespace FentaVo
             // The velocity is scaled by the fixed step and by 9.81, so the distance per tick is a
             // fraction of FreeFallVelocity. For example, with a multiplier of 1, a step of 0.02
             // and a velocity of 60, the window moves (int)11.77 = 11 pixels.
-            Minimizer.Move(0, (int)(FreeFallVelocity * s.Physics.VelocityMultiplier * Time.fixedDeltaTime * 9.81f));
+            Minimizer.Move(0, (int)(FreeFallVelocity * Settings.Physics.VelocityMultiplier * Time.fixedDeltaTime * 9.81f));
             // The velocity eases toward a terminal value of 60 instead of growing without limit.
             // This uses Time.deltaTime, which inside FixedUpdate equals the fixed step.
             FreeFallVelocity = Mathf.Lerp(FreeFallVelocity, 60f, Time.deltaTime * 2);
@@ -619,7 +619,7 @@ namespace FentaVo
             
             // With a VelocityMultiplier of zero the window never moves, so the fall counts as
             // finished at once; otherwise it would stay in the free-fall state forever.
-            if (!isGrounded || s.Physics.VelocityMultiplier == 0)
+            if (!isGrounded || Settings.Physics.VelocityMultiplier == 0)
             {
                 // The first time the check passes, the velocity is set to -30, which moves the
                 // window upward on the next ticks as a small bounce. The fall only ends when the
@@ -641,7 +641,7 @@ namespace FentaVo
                     StopDrag = false;
                     ColliderManager.Instance.transform.eulerAngles = Vector3.zero;
                     ShoulderLeftCollider.localEulerAngles = new Vector3(0, 0, 60);
-                    anime.SetBool("Maple", s.FX.Maples);
+                    anime.SetBool("Maple", Settings.FX.Maples);
                     cubicParameter.BodyRotation = 0;
                 }
             }

@@ -315,8 +315,8 @@ namespace FentaVo
                     r_EyeOverheadRight.Color = Color.white;
                     break;
                 case EyeStyle.Heart:
-                    // When Eye_Heart in s.e is off, Heart falls back to the Normal look.
-                    if (!s.e.Eye_Heart)
+                    // When Eye_Heart in Settings.e is off, Heart falls back to the Normal look.
+                    if (!Settings.e.Eye_Heart)
                     {
                         r_NormalEyesLeft.Color = Color.white;
                         r_HeartEyesLeft?.ChangeColor(Color.clear);
@@ -378,7 +378,7 @@ namespace FentaVo
                 case EyeStyle.Star:
                     // With Eye_Star off, nothing is written, so the renderers keep whatever
                     // colours the previous frame left on them.
-                    if (s.e.Eye_Star)
+                    if (Settings.e.Eye_Star)
                     {
                         r_NormalEyesLeft?.ChangeColor(Color.clear);
                         r_HeartEyesLeft?.ChangeColor(Color.clear);

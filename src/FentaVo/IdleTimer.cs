@@ -43,7 +43,7 @@ namespace FentaVo
                 float dozeThreshold = 0;
                 // Doze setting 0 disables dozing: the method returns before the threshold check,
                 // so a dozing character stays asleep until the cursor moves.
-                switch (s.Gesture.Doze)
+                switch (Settings.Gesture.Doze)
                 {
                     case 0:
                         return;

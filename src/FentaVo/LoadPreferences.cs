@@ -11,18 +11,18 @@ namespace FentaVo
         {
             CheckCharacterChanged();
 
-            if (s.ValueUpdated)
+            if (Settings.ValueUpdated)
             {
                 // The flag is cleared before reloading, so a change flagged during the reload is
                 // picked up next frame.
-                s.ValueUpdated = false;
-                p.LoadCubicParameter();
-                if (s.ResetWindowSetting)
+                Settings.ValueUpdated = false;
+                SettingsApplier.LoadCubicParameter();
+                if (Settings.ResetWindowSetting)
                     WindowsSetting.Instance.InitBasic();
 
                 // Cleared even when ValueUpdated was not the trigger, so a reset request only
                 // takes effect together with a value update.
-                s.ResetWindowSetting = false;
+                Settings.ResetWindowSetting = false;
             }
         }
 
@@ -30,9 +30,9 @@ namespace FentaVo
         {
             // CharacterChanged is not cleared here, so while it stays set LoadChibi runs every
             // frame.
-            if (!s.CharacterChanged)
+            if (!Settings.CharacterChanged)
                 return;
-            CharacterHandler.Instance?.LoadChibi(s.e.Character);
+            CharacterHandler.Instance?.LoadChibi(Settings.e.Character);
         }
     }
 }

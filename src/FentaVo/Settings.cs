@@ -10,9 +10,9 @@ namespace FentaVo
     /// The settings shared by the tray, the settings window and the scene. Each group's fields
     /// are what the settings window shows; the int fields are combo box indices.
     /// </summary>
-    public static class s
+    public static class Settings
     {
-        // Raised by the settings window and q.Load; LoadPreferences clears ValueUpdated.
+        // Raised by the settings window and SettingsFile.Load; LoadPreferences clears ValueUpdated.
         public static bool ValueUpdated, ResetWindowSetting, CharacterChanged;
 
         public static class General
@@ -53,13 +53,13 @@ namespace FentaVo
     /// <summary>
     /// Saves and loads the settings beside the user data, the same way SaveManager stores its data.
     /// </summary>
-    public static class q
+    public static class SettingsFile
     {
         static string Path => Application.dataPath + "\\Settings.data";
 
         static IEnumerable<FieldInfo> Fields()
         {
-            foreach (var group in typeof(s).GetNestedTypes())
+            foreach (var group in typeof(Settings).GetNestedTypes())
                 foreach (var field in group.GetFields(BindingFlags.Public | BindingFlags.Static))
                     yield return field;
         }
@@ -91,11 +91,11 @@ namespace FentaVo
             catch
             {
             }
-            s.ValueUpdated = s.CharacterChanged = true;
+            Settings.ValueUpdated = Settings.CharacterChanged = true;
         }
     }
 
-    public static class p
+    public static class SettingsApplier
     {
         /// <summary>
         /// Applies the settings that the scene does not read by itself: the hat, the GUI and the
@@ -103,23 +103,23 @@ namespace FentaVo
         /// </summary>
         public static void LoadCubicParameter()
         {
-            CubicParameter.Instance.HatType = s.e.MagaHat ? CubicParameter.HatStyle.Maga : CubicParameter.HatStyle.Normal;
-            CanvasManager.Instance.SetActive(s.General.GUI == 1);
+            CubicParameter.Instance.HatType = Settings.e.MagaHat ? CubicParameter.HatStyle.Maga : CubicParameter.HatStyle.Normal;
+            CanvasManager.Instance.SetActive(Settings.General.GUI == 1);
 
             ColliderManager colliders = ColliderManager.Instance;
-            colliders.EnableCollider(ColliderManager.ColliderPart.HairFront, s.Gesture.HeadPat);
-            colliders.EnableCollider(ColliderManager.ColliderPart.Belly, s.Gesture.BellyRub);
-            colliders.EnableCollider(ColliderManager.ColliderPart.Mouth, s.Gesture.Awoo);
-            colliders.EnableCollider(ColliderManager.ColliderPart.Ear, s.Gesture.EarWiggle);
-            colliders.EnableCollider(ColliderManager.ColliderPart.Hand, s.Gesture.DragHand);
-            colliders.EnableCollider(ColliderManager.ColliderPart.CapeSide, s.Gesture.DragHand);
+            colliders.EnableCollider(ColliderManager.ColliderPart.HairFront, Settings.Gesture.HeadPat);
+            colliders.EnableCollider(ColliderManager.ColliderPart.Belly, Settings.Gesture.BellyRub);
+            colliders.EnableCollider(ColliderManager.ColliderPart.Mouth, Settings.Gesture.Awoo);
+            colliders.EnableCollider(ColliderManager.ColliderPart.Ear, Settings.Gesture.EarWiggle);
+            colliders.EnableCollider(ColliderManager.ColliderPart.Hand, Settings.Gesture.DragHand);
+            colliders.EnableCollider(ColliderManager.ColliderPart.CapeSide, Settings.Gesture.DragHand);
         }
     }
 
     /// <summary>
     /// The love data that SaveManager saves and loads.
     /// </summary>
-    public static class t
+    public static class UserData
     {
         public static SaveManager.Values values = new SaveManager.Values { datas = new Dictionary<string, SaveManager.Values.CharacterData>() };
     }

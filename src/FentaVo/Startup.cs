@@ -637,7 +637,7 @@ namespace FentaVo
                 cb_Size.Items.Add(new ListItem("Large", 0)); cb_Size.Items.Add(new ListItem("Normal", 1)); cb_Size.Items.Add(new ListItem("Small", 2));
                 // SelectedIndex is assigned before the handler is attached, so loading the saved
                 // values does not trigger a save. An out-of-range stored value throws here.
-                cb_Size.SelectedIndex = s.General.WindowSize;
+                cb_Size.SelectedIndex = Settings.General.WindowSize;
                 cb_Size.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_Monitor.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -649,7 +649,7 @@ namespace FentaVo
                 // One entry per display, each carrying its index. A saved monitor index above the
                 // current display count throws on the next line.
                 for (int i = 0; i < WindowsSetting.GetDisplays().Count; i++) cb_Monitor.Items.Add(new ListItem("Screen: " + i, i));
-                cb_Monitor.SelectedIndex = s.General.TargetMontior;
+                cb_Monitor.SelectedIndex = Settings.General.TargetMontior;
                 cb_Monitor.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_WindowPinTo.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -659,7 +659,7 @@ namespace FentaVo
                 cb_WindowPinTo.BackColor = System.Drawing.SystemColors.ScrollBar; cb_WindowPinTo.DropDownStyle = ComboBoxStyle.DropDownList; cb_WindowPinTo.FlatStyle = FlatStyle.Flat; cb_WindowPinTo.Parent = pnl_WindowSetting;
                 cb_WindowPinTo.Location = new Point(190, 120); cb_WindowPinTo.Size = new Size(110, 24);
                 cb_WindowPinTo.Items.Add(new ListItem("Top", 0)); cb_WindowPinTo.Items.Add(new ListItem("Back", 1));
-                cb_WindowPinTo.SelectedIndex = s.General.WindowPinTo;
+                cb_WindowPinTo.SelectedIndex = Settings.General.WindowPinTo;
                 cb_WindowPinTo.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_WindowClickThrough.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -669,7 +669,7 @@ namespace FentaVo
                 cb_WindowClickThrough.BackColor = System.Drawing.SystemColors.ScrollBar; cb_WindowClickThrough.DropDownStyle = ComboBoxStyle.DropDownList; cb_WindowClickThrough.FlatStyle = FlatStyle.Flat; cb_WindowClickThrough.Parent = pnl_WindowSetting;
                 cb_WindowClickThrough.Location = new Point(190, 170); cb_WindowClickThrough.Size = new Size(110, 24);
                 cb_WindowClickThrough.Items.Add(new ListItem("Never", 0)); cb_WindowClickThrough.Items.Add(new ListItem("Always", 1));
-                cb_WindowClickThrough.SelectedIndex = s.General.ClickThrough;
+                cb_WindowClickThrough.SelectedIndex = Settings.General.ClickThrough;
                 cb_WindowClickThrough.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_TickRate.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -680,7 +680,7 @@ namespace FentaVo
                 // The stored value is the index (0 to 5), not the frames-per-second number shown.
                 // Index 2 means 60.
                 cb_TickRate.Items.Add(new ListItem("30", 0)); cb_TickRate.Items.Add(new ListItem("45", 1)); cb_TickRate.Items.Add(new ListItem("60", 2)); cb_TickRate.Items.Add(new ListItem("120", 3)); cb_TickRate.Items.Add(new ListItem("144", 4)); cb_TickRate.Items.Add(new ListItem("240", 5));
-                cb_TickRate.SelectedIndex = s.General.TickRate;
+                cb_TickRate.SelectedIndex = Settings.General.TickRate;
                 cb_TickRate.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_Startup.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -689,7 +689,7 @@ namespace FentaVo
                 cb_StratUp.BackColor = System.Drawing.SystemColors.ScrollBar; cb_StratUp.DropDownStyle = ComboBoxStyle.DropDownList; cb_StratUp.FlatStyle = FlatStyle.Flat; cb_StratUp.Parent = pnl_WindowSetting;
                 cb_StratUp.Location = new Point(190, 270); cb_StratUp.Size = new Size(110, 24);
                 cb_StratUp.Items.Add(new ListItem("Disable", 0)); cb_StratUp.Items.Add(new ListItem("Enable", 1));
-                cb_StratUp.SelectedIndex = s.General.RunOnStartUp;
+                cb_StratUp.SelectedIndex = Settings.General.RunOnStartUp;
                 cb_StratUp.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_GUI.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -698,7 +698,7 @@ namespace FentaVo
                 cb_GUI.BackColor = System.Drawing.SystemColors.ScrollBar; cb_GUI.DropDownStyle = ComboBoxStyle.DropDownList; cb_GUI.FlatStyle = FlatStyle.Flat; cb_GUI.Parent = pnl_WindowSetting;
                 cb_GUI.Location = new Point(190, 320); cb_GUI.Size = new Size(110, 24);
                 cb_GUI.Items.Add(new ListItem("Disable", 0)); cb_GUI.Items.Add(new ListItem("Enable", 1));
-                cb_GUI.SelectedIndex = s.General.GUI;
+                cb_GUI.SelectedIndex = Settings.General.GUI;
                 cb_GUI.SelectedIndexChanged += new EventHandler(Setting_Changed);
             }
 
@@ -725,13 +725,13 @@ namespace FentaVo
                 lbl_Volume.ForeColor = SecondaryColor; lbl_Volume.Text = "Volume"; lbl_Volume.AutoSize = true; lbl_Volume.Parent = pnl_SoundSetting; lbl_Volume.Location = new Point(138, 16);
                 // The trackbar keeps its default range of 0 to 10, so a saved volume outside that
                 // range throws.
-                tr_Volume.BackColor = MainColor; tr_Volume.Value = s.Sound.Volume; tr_Volume.Parent = pnl_SoundSetting;
+                tr_Volume.BackColor = MainColor; tr_Volume.Value = Settings.Sound.Volume; tr_Volume.Parent = pnl_SoundSetting;
                 tr_Volume.Location = new Point(98, 46); tr_Volume.Size = new Size(150, 45); tr_Volume.ValueChanged += new EventHandler(Setting_Changed);
 
                 lbl_Earrape.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Earrape.ForeColor = SecondaryColor; lbl_Earrape.Text = "Earrape"; lbl_Earrape.AutoSize = true; lbl_Earrape.Parent = pnl_SoundSetting; lbl_Earrape.Location = new Point(20, 100);
                 cb_SoundVolume.FlatStyle = FlatStyle.Flat; cb_SoundVolume.Text = ""; cb_SoundVolume.UseVisualStyleBackColor = true; cb_SoundVolume.AutoSize = true; cb_SoundVolume.Parent = pnl_SoundSetting; cb_SoundVolume.Location = new Point(240, 107);
-                cb_SoundVolume.Checked = s.Sound.Earrape; cb_SoundVolume.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_SoundVolume.Checked = Settings.Sound.Earrape; cb_SoundVolume.CheckedChanged += new EventHandler(Setting_Changed);
                 lbl_Warning.Font = new System.Drawing.Font("Microsoft Sans Serif", 8F);
                 lbl_Warning.ForeColor = SecondaryColor; lbl_Warning.Text = "*warning : I won't be accountable for any ear damage"; lbl_Warning.AutoSize = true; lbl_Warning.Parent = pnl_SoundSetting; lbl_Warning.Location = new Point(30, 124);
             }
@@ -757,32 +757,32 @@ namespace FentaVo
                 lbl_Stars.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Stars.ForeColor = SecondaryColor; lbl_Stars.Text = "Stars"; lbl_Stars.AutoSize = true; lbl_Stars.Parent = pnl_FX; lbl_Stars.Location = new Point(20, 20);
                 cb_Stars.FlatStyle = FlatStyle.Flat; cb_Stars.Text = ""; cb_Stars.UseVisualStyleBackColor = true; cb_Stars.AutoSize = true; cb_Stars.Parent = pnl_FX; cb_Stars.Location = new Point(240, 25);
-                cb_Stars.Checked = s.FX.Stars; cb_Stars.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Stars.Checked = Settings.FX.Stars; cb_Stars.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Flowers.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Flowers.ForeColor = SecondaryColor; lbl_Flowers.Text = "Flowers"; lbl_Flowers.AutoSize = true; lbl_Flowers.Parent = pnl_FX; lbl_Flowers.Location = new Point(20, 60);
                 cb_Flowers.FlatStyle = FlatStyle.Flat; cb_Flowers.Text = ""; cb_Flowers.UseVisualStyleBackColor = true; cb_Flowers.AutoSize = true; cb_Flowers.Parent = pnl_FX; cb_Flowers.Location = new Point(240, 64);
-                cb_Flowers.Checked = s.FX.Flowers; cb_Flowers.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Flowers.Checked = Settings.FX.Flowers; cb_Flowers.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Maples.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Maples.ForeColor = SecondaryColor; lbl_Maples.Text = "Snow"; lbl_Maples.AutoSize = true; lbl_Maples.Parent = pnl_FX; lbl_Maples.Location = new Point(20, 100);
                 cb_Maples.FlatStyle = FlatStyle.Flat; cb_Maples.Text = ""; cb_Maples.UseVisualStyleBackColor = true; cb_Maples.AutoSize = true; cb_Maples.Parent = pnl_FX; cb_Maples.Location = new Point(240, 105);
-                cb_Maples.Checked = s.FX.Maples; cb_Maples.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Maples.Checked = Settings.FX.Maples; cb_Maples.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_AngerSigns.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_AngerSigns.ForeColor = SecondaryColor; lbl_AngerSigns.Text = "Anger Signs"; lbl_AngerSigns.AutoSize = true; lbl_AngerSigns.Parent = pnl_FX; lbl_AngerSigns.Location = new Point(20, 140);
                 cb_AngerSigns.FlatStyle = FlatStyle.Flat; cb_AngerSigns.Text = ""; cb_AngerSigns.UseVisualStyleBackColor = true; cb_AngerSigns.AutoSize = true; cb_AngerSigns.Parent = pnl_FX; cb_AngerSigns.Location = new Point(240, 145);
-                cb_AngerSigns.Checked = s.FX.AngerSigns; cb_AngerSigns.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_AngerSigns.Checked = Settings.FX.AngerSigns; cb_AngerSigns.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Hearts.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Hearts.ForeColor = SecondaryColor; lbl_Hearts.Text = "Hearts"; lbl_Hearts.AutoSize = true; lbl_Hearts.Parent = pnl_FX; lbl_Hearts.Location = new Point(20, 180);
                 cb_Hearts.FlatStyle = FlatStyle.Flat; cb_Hearts.Text = ""; cb_Hearts.UseVisualStyleBackColor = true; cb_Hearts.AutoSize = true; cb_Hearts.Parent = pnl_FX; cb_Hearts.Location = new Point(240, 185);
-                cb_Hearts.Checked = s.FX.Hearts; cb_Hearts.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Hearts.Checked = Settings.FX.Hearts; cb_Hearts.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Puffs.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Puffs.ForeColor = SecondaryColor; lbl_Puffs.Text = "Puffs"; lbl_Puffs.AutoSize = true; lbl_Puffs.Parent = pnl_FX; lbl_Puffs.Location = new Point(20, 220);
                 cb_Puffs.FlatStyle = FlatStyle.Flat; cb_Puffs.Text = ""; cb_Puffs.UseVisualStyleBackColor = true; cb_Puffs.AutoSize = true; cb_Puffs.Parent = pnl_FX; cb_Puffs.Location = new Point(240, 225);
-                cb_Puffs.Checked = s.FX.Puffs; cb_Puffs.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Puffs.Checked = Settings.FX.Puffs; cb_Puffs.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Petting.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Petting.ForeColor = SecondaryColor; lbl_Petting.Text = "Petting"; lbl_Petting.AutoSize = true; lbl_Petting.Parent = pnl_FX; lbl_Petting.Location = new Point(20, 260);
@@ -790,7 +790,7 @@ namespace FentaVo
                 // loaded and saved.
                 cb_Petting.Enabled = false; cb_Petting.Font = new System.Drawing.Font("Microsoft Sans Serif", 10F);
                 cb_Petting.FlatStyle = FlatStyle.Flat; cb_Petting.Text = ""; cb_Petting.UseVisualStyleBackColor = true; cb_Petting.AutoSize = true; cb_Petting.Parent = pnl_FX; cb_Petting.Location = new Point(240, 264);
-                cb_Petting.Checked = s.FX.Petting; cb_Petting.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Petting.Checked = Settings.FX.Petting; cb_Petting.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Pats.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Pats.ForeColor = SecondaryColor; lbl_Pats.Text = "Pats"; lbl_Pats.AutoSize = true; lbl_Pats.Parent = pnl_FX; lbl_Pats.Location = new Point(20, 300);
@@ -801,7 +801,7 @@ namespace FentaVo
                 cb_Pats.Items.Add(new ListItem("Disable", 0)); cb_Pats.Items.Add(new ListItem("English", 1)); cb_Pats.Items.Add(new ListItem("Japanese", 2));
                 // The first assignment to 1 is immediately replaced by the saved value before the
                 // handler is attached.
-                cb_Pats.SelectedIndex = 1; cb_Pats.SelectedIndex = s.FX.Pats;
+                cb_Pats.SelectedIndex = 1; cb_Pats.SelectedIndex = Settings.FX.Pats;
                 cb_Pats.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_Doze.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
@@ -811,7 +811,7 @@ namespace FentaVo
                 cb_Doze.BackColor = System.Drawing.SystemColors.ScrollBar; cb_Doze.DropDownStyle = ComboBoxStyle.DropDownList; cb_Doze.FlatStyle = FlatStyle.Flat; cb_Doze.Parent = pnl_FX;
                 cb_Doze.Location = new Point(190, 339); cb_Doze.Size = new Size(110, 21);
                 cb_Doze.Items.Add(new ListItem("Disable", 0)); cb_Doze.Items.Add(new ListItem("English", 1)); cb_Doze.Items.Add(new ListItem("Japanese", 2));
-                cb_Doze.SelectedIndex = 1; cb_Doze.SelectedIndex = s.FX.Doze;
+                cb_Doze.SelectedIndex = 1; cb_Doze.SelectedIndex = Settings.FX.Doze;
                 cb_Doze.SelectedIndexChanged += new EventHandler(Setting_Changed);
             }
 
@@ -839,17 +839,17 @@ namespace FentaVo
                 lbl_Eye_Heart.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Eye_Heart.ForeColor = SecondaryColor; lbl_Eye_Heart.Text = "Heart"; lbl_Eye_Heart.AutoSize = true; lbl_Eye_Heart.Parent = pnl_Visual; lbl_Eye_Heart.Location = new Point(40, 60);
                 cb_Eye_Heart.FlatStyle = FlatStyle.Flat; cb_Eye_Heart.Text = ""; cb_Eye_Heart.UseVisualStyleBackColor = true; cb_Eye_Heart.AutoSize = true; cb_Eye_Heart.Parent = pnl_Visual; cb_Eye_Heart.Location = new Point(240, 66);
-                cb_Eye_Heart.Checked = s.e.Eye_Heart; cb_Eye_Heart.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Eye_Heart.Checked = Settings.e.Eye_Heart; cb_Eye_Heart.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Eye_Star.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Eye_Star.ForeColor = SecondaryColor; lbl_Eye_Star.Text = "Star"; lbl_Eye_Star.AutoSize = true; lbl_Eye_Star.Parent = pnl_Visual; lbl_Eye_Star.Location = new Point(40, 100);
                 cb_Eye_Star.FlatStyle = FlatStyle.Flat; cb_Eye_Star.Text = ""; cb_Eye_Star.UseVisualStyleBackColor = true; cb_Eye_Star.AutoSize = true; cb_Eye_Star.Parent = pnl_Visual; cb_Eye_Star.Location = new Point(240, 106);
-                cb_Eye_Star.Checked = s.e.Eye_Star; cb_Eye_Star.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Eye_Star.Checked = Settings.e.Eye_Star; cb_Eye_Star.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_MagaHat.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_MagaHat.ForeColor = SecondaryColor; lbl_MagaHat.Text = "MAGA Hat"; lbl_MagaHat.AutoSize = true; lbl_MagaHat.Parent = pnl_Visual; lbl_MagaHat.Location = new Point(20, 150);
                 cb_MagaHat.FlatStyle = FlatStyle.Flat; cb_MagaHat.Text = ""; cb_MagaHat.UseVisualStyleBackColor = true; cb_MagaHat.AutoSize = true; cb_MagaHat.Parent = pnl_Visual; cb_MagaHat.Location = new Point(240, 159);
-                cb_MagaHat.Checked = s.e.MagaHat; cb_MagaHat.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_MagaHat.Checked = Settings.e.MagaHat; cb_MagaHat.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Character.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Character.ForeColor = SecondaryColor; lbl_Character.Text = "Character"; lbl_Character.AutoSize = true; lbl_Character.Parent = pnl_Visual; lbl_Character.Location = new Point(20, 200);
@@ -863,7 +863,7 @@ namespace FentaVo
                 // Externals are added as plain strings, while the first entry is a ListItem. Both
                 // show as text because ListItem.ToString returns Text.
                 for (int i = 0; i < CharacterHandler.Externals.Count; i++) cb_Character.Items.Add(CharacterHandler.Externals[i].Meta["Name"]);
-                cb_Character.SelectedIndex = s.e.Character;
+                cb_Character.SelectedIndex = Settings.e.Character;
                 cb_Character.SelectedIndexChanged += new EventHandler(Setting_Changed);
             }
 
@@ -888,38 +888,38 @@ namespace FentaVo
                 lbl_HeadPat.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_HeadPat.Text = "Head Pat"; lbl_HeadPat.AutoSize = true; lbl_HeadPat.Parent = pnl_Gesture; lbl_HeadPat.Location = new Point(20, 20);
                 cb_HeadPat.FlatStyle = FlatStyle.Flat; cb_HeadPat.Text = ""; cb_HeadPat.UseVisualStyleBackColor = true; cb_HeadPat.AutoSize = true; cb_HeadPat.Parent = pnl_Gesture; cb_HeadPat.Location = new Point(240, 25);
-                cb_HeadPat.Checked = s.Gesture.HeadPat; cb_HeadPat.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_HeadPat.Checked = Settings.Gesture.HeadPat; cb_HeadPat.CheckedChanged += new EventHandler(Setting_Changed);
                 lbl_Excited.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Excited.Text = "Excited"; lbl_Excited.AutoSize = true; lbl_Excited.Parent = pnl_Gesture; lbl_Excited.Location = new Point(40, 60);
                 cb_Excited.FlatStyle = FlatStyle.Flat; cb_Excited.Text = ""; cb_Excited.UseVisualStyleBackColor = true; cb_Excited.AutoSize = true; cb_Excited.Parent = pnl_Gesture; cb_Excited.Location = new Point(240, 65);
-                cb_Excited.Checked = s.Gesture.Excited; cb_Excited.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Excited.Checked = Settings.Gesture.Excited; cb_Excited.CheckedChanged += new EventHandler(Setting_Changed);
                 lbl_Leaning.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Leaning.Text = "Leaning"; lbl_Leaning.AutoSize = true; lbl_Leaning.Parent = pnl_Gesture; lbl_Leaning.Location = new Point(40, 100);
                 cb_Leaning.FlatStyle = FlatStyle.Flat; cb_Leaning.Text = ""; cb_Leaning.UseVisualStyleBackColor = true; cb_Leaning.AutoSize = true; cb_Leaning.Parent = pnl_Gesture; cb_Leaning.Location = new Point(240, 105);
-                cb_Leaning.Checked = s.Gesture.Leaning; cb_Leaning.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Leaning.Checked = Settings.Gesture.Leaning; cb_Leaning.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_BellyRub.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_BellyRub.Text = "Belly Rub"; lbl_BellyRub.AutoSize = true; lbl_BellyRub.Parent = pnl_Gesture; lbl_BellyRub.Location = new Point(20, 150);
                 cb_BellyRub.FlatStyle = FlatStyle.Flat; cb_BellyRub.Text = ""; cb_BellyRub.UseVisualStyleBackColor = true; cb_BellyRub.AutoSize = true; cb_BellyRub.Parent = pnl_Gesture; cb_BellyRub.Location = new Point(240, 156);
-                cb_BellyRub.Checked = s.Gesture.BellyRub; cb_BellyRub.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_BellyRub.Checked = Settings.Gesture.BellyRub; cb_BellyRub.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Awoo.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_Awoo.Text = "Awoo"; lbl_Awoo.AutoSize = true; lbl_Awoo.Parent = pnl_Gesture; lbl_Awoo.Location = new Point(20, 200);
                 cb_Awoo.FlatStyle = FlatStyle.Flat; cb_Awoo.Text = ""; cb_Awoo.UseVisualStyleBackColor = true; cb_Awoo.AutoSize = true; cb_Awoo.Parent = pnl_Gesture; cb_Awoo.Location = new Point(240, 206);
-                cb_Awoo.Checked = s.Gesture.Awoo; cb_Awoo.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Awoo.Checked = Settings.Gesture.Awoo; cb_Awoo.CheckedChanged += new EventHandler(Setting_Changed);
                 lbl_Spammable.Font = new System.Drawing.Font("Microsoft Sans Serif", 11F);
                 lbl_Spammable.Text = "Spamable"; lbl_Spammable.AutoSize = true; lbl_Spammable.Parent = pnl_Gesture; lbl_Spammable.Location = new Point(40, 240);
                 cb_Spammable.FlatStyle = FlatStyle.Flat; cb_Spammable.Text = ""; cb_Spammable.UseVisualStyleBackColor = true; cb_Spammable.AutoSize = true; cb_Spammable.Parent = pnl_Gesture; cb_Spammable.Location = new Point(240, 245);
-                cb_Spammable.Checked = s.Gesture.Spammable; cb_Spammable.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Spammable.Checked = Settings.Gesture.Spammable; cb_Spammable.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_EarWiggle.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_EarWiggle.Text = "Ear Wiggle"; lbl_EarWiggle.AutoSize = true; lbl_EarWiggle.Parent = pnl_Gesture; lbl_EarWiggle.Location = new Point(20, 290);
                 cb_EarWiggle.FlatStyle = FlatStyle.Flat; cb_EarWiggle.Text = ""; cb_EarWiggle.UseVisualStyleBackColor = true; cb_EarWiggle.AutoSize = true; cb_EarWiggle.Parent = pnl_Gesture; cb_EarWiggle.Location = new Point(240, 296);
-                cb_EarWiggle.Checked = s.Gesture.EarWiggle; cb_EarWiggle.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_EarWiggle.Checked = Settings.Gesture.EarWiggle; cb_EarWiggle.CheckedChanged += new EventHandler(Setting_Changed);
                 lbl_DragHand.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_DragHand.Text = "Drag Hand"; lbl_DragHand.AutoSize = true; lbl_DragHand.Parent = pnl_Gesture; lbl_DragHand.Location = new Point(20, 340);
                 cb_DragHand.FlatStyle = FlatStyle.Flat; cb_DragHand.Text = ""; cb_DragHand.UseVisualStyleBackColor = true; cb_DragHand.AutoSize = true; cb_DragHand.Parent = pnl_Gesture; cb_DragHand.Location = new Point(240, 346);
-                cb_DragHand.Checked = s.Gesture.DragHand; cb_DragHand.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_DragHand.Checked = Settings.Gesture.DragHand; cb_DragHand.CheckedChanged += new EventHandler(Setting_Changed);
 
                 lbl_Doze_Gesture.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 lbl_Doze_Gesture.Text = "Doze"; lbl_Doze_Gesture.AutoSize = true; lbl_Doze_Gesture.Parent = pnl_Gesture; lbl_Doze_Gesture.Location = new Point(20, 390);
@@ -927,14 +927,14 @@ namespace FentaVo
                 cb_Doze_Gesture.Location = new Point(190, 390); cb_Doze_Gesture.Size = new Size(110, 21);
                 // The stored value is the index (0 to 5), not minutes. Index 3 means 5 minutes.
                 cb_Doze_Gesture.Items.Add(new ListItem("Disable", 0)); cb_Doze_Gesture.Items.Add(new ListItem("1 min", 1)); cb_Doze_Gesture.Items.Add(new ListItem("2 min", 2)); cb_Doze_Gesture.Items.Add(new ListItem("5 min", 3)); cb_Doze_Gesture.Items.Add(new ListItem("10 min", 4)); cb_Doze_Gesture.Items.Add(new ListItem("30 min", 5));
-                cb_Doze_Gesture.SelectedIndex = s.Gesture.Doze;
+                cb_Doze_Gesture.SelectedIndex = Settings.Gesture.Doze;
                 cb_Doze_Gesture.SelectedIndexChanged += new EventHandler(Setting_Changed);
 
                 lbl_Dizzy.Font = new System.Drawing.Font("Microsoft Sans Serif", 13F);
                 // At y=440 this row lies below the 430 px panel and is reached by auto-scrolling.
                 lbl_Dizzy.Text = "Dizzy"; lbl_Dizzy.AutoSize = true; lbl_Dizzy.Parent = pnl_Gesture; lbl_Dizzy.Location = new Point(20, 440);
                 cb_Dizzy.FlatStyle = FlatStyle.Flat; cb_Dizzy.Text = ""; cb_Dizzy.UseVisualStyleBackColor = true; cb_Dizzy.AutoSize = true; cb_Dizzy.Parent = pnl_Gesture; cb_Dizzy.Location = new Point(240, 446);
-                cb_Dizzy.Checked = s.Gesture.Dizzy; cb_Dizzy.CheckedChanged += new EventHandler(Setting_Changed);
+                cb_Dizzy.Checked = Settings.Gesture.Dizzy; cb_Dizzy.CheckedChanged += new EventHandler(Setting_Changed);
             }
 
             #endregion
@@ -958,7 +958,7 @@ namespace FentaVo
                 // Value is assigned before Minimum and Maximum, so it is checked against the
                 // default range of 0 to 100. The raw decimal array for Increment has scale 1,
                 // giving 0.2. The limits are 0 to 7 with one decimal shown.
-                v_VelocityMultiplier.BorderStyle = BorderStyle.FixedSingle; v_VelocityMultiplier.Value = (decimal)s.Physics.VelocityMultiplier; v_VelocityMultiplier.DecimalPlaces = 1; v_VelocityMultiplier.Increment = new decimal(new int[] { 2, 0, 0, 65536 }); v_VelocityMultiplier.Maximum = new decimal(new int[] { 7, 0, 0, 0 }); v_VelocityMultiplier.Minimum = new decimal(new int[] { 0, 0, 0, 0 });
+                v_VelocityMultiplier.BorderStyle = BorderStyle.FixedSingle; v_VelocityMultiplier.Value = (decimal)Settings.Physics.VelocityMultiplier; v_VelocityMultiplier.DecimalPlaces = 1; v_VelocityMultiplier.Increment = new decimal(new int[] { 2, 0, 0, 65536 }); v_VelocityMultiplier.Maximum = new decimal(new int[] { 7, 0, 0, 0 }); v_VelocityMultiplier.Minimum = new decimal(new int[] { 0, 0, 0, 0 });
                 v_VelocityMultiplier.Parent = pnl_Physics; v_VelocityMultiplier.Location = new Point(190, 20); v_VelocityMultiplier.Margin = new Padding(0, 0, 0, 0); v_VelocityMultiplier.Size = new Size(110, 20);
                 v_VelocityMultiplier.ValueChanged += new EventHandler(Setting_Changed);
             }
@@ -1246,63 +1246,63 @@ namespace FentaVo
                 // compare old against new. Size, pin, monitor, click-through and tick rate need
                 // the window rebuilt.
                 if (
-                    (s.General.WindowSize != cb_Size.SelectedIndex) ||
-                    (s.General.WindowPinTo != cb_WindowPinTo.SelectedIndex) ||
-                    (s.General.TargetMontior != cb_Monitor.SelectedIndex) ||
-                    (s.General.ClickThrough != cb_WindowClickThrough.SelectedIndex) ||
-                    (s.General.TickRate != cb_TickRate.SelectedIndex))
+                    (Settings.General.WindowSize != cb_Size.SelectedIndex) ||
+                    (Settings.General.WindowPinTo != cb_WindowPinTo.SelectedIndex) ||
+                    (Settings.General.TargetMontior != cb_Monitor.SelectedIndex) ||
+                    (Settings.General.ClickThrough != cb_WindowClickThrough.SelectedIndex) ||
+                    (Settings.General.TickRate != cb_TickRate.SelectedIndex))
                 {
-                    s.ResetWindowSetting = true;
+                    Settings.ResetWindowSetting = true;
                 }
 
-                if (s.e.Character != cb_Character.SelectedIndex)
+                if (Settings.e.Character != cb_Character.SelectedIndex)
                 {
-                    s.CharacterChanged = true;
+                    Settings.CharacterChanged = true;
                 }
 
-                s.General.WindowSize = cb_Size.SelectedIndex;
-                s.General.WindowPinTo = cb_WindowPinTo.SelectedIndex;
-                s.General.TargetMontior = cb_Monitor.SelectedIndex;
-                s.General.ClickThrough = cb_WindowClickThrough.SelectedIndex;
-                s.General.TickRate = cb_TickRate.SelectedIndex;
-                s.General.RunOnStartUp = cb_StratUp.SelectedIndex;
-                s.General.GUI = cb_GUI.SelectedIndex;
+                Settings.General.WindowSize = cb_Size.SelectedIndex;
+                Settings.General.WindowPinTo = cb_WindowPinTo.SelectedIndex;
+                Settings.General.TargetMontior = cb_Monitor.SelectedIndex;
+                Settings.General.ClickThrough = cb_WindowClickThrough.SelectedIndex;
+                Settings.General.TickRate = cb_TickRate.SelectedIndex;
+                Settings.General.RunOnStartUp = cb_StratUp.SelectedIndex;
+                Settings.General.GUI = cb_GUI.SelectedIndex;
 
-                s.Sound.Volume = tr_Volume.Value;
-                s.Sound.Earrape = cb_SoundVolume.Checked;
+                Settings.Sound.Volume = tr_Volume.Value;
+                Settings.Sound.Earrape = cb_SoundVolume.Checked;
 
-                s.FX.Stars = cb_Stars.Checked;
-                s.FX.Flowers = cb_Flowers.Checked;
-                s.FX.Maples = cb_Maples.Checked;
-                s.FX.AngerSigns = cb_AngerSigns.Checked;
-                s.FX.Hearts = cb_Hearts.Checked;
-                s.FX.Puffs = cb_Puffs.Checked;
-                s.FX.Petting = cb_Petting.Checked;
-                s.FX.Pats = cb_Pats.SelectedIndex;
-                s.FX.Doze = cb_Doze.SelectedIndex;
+                Settings.FX.Stars = cb_Stars.Checked;
+                Settings.FX.Flowers = cb_Flowers.Checked;
+                Settings.FX.Maples = cb_Maples.Checked;
+                Settings.FX.AngerSigns = cb_AngerSigns.Checked;
+                Settings.FX.Hearts = cb_Hearts.Checked;
+                Settings.FX.Puffs = cb_Puffs.Checked;
+                Settings.FX.Petting = cb_Petting.Checked;
+                Settings.FX.Pats = cb_Pats.SelectedIndex;
+                Settings.FX.Doze = cb_Doze.SelectedIndex;
 
-                s.e.Eye_Heart = cb_Eye_Heart.Checked;
-                s.e.Eye_Star = cb_Eye_Star.Checked;
-                s.e.MagaHat = cb_MagaHat.Checked;
-                s.e.Character = cb_Character.SelectedIndex;
+                Settings.e.Eye_Heart = cb_Eye_Heart.Checked;
+                Settings.e.Eye_Star = cb_Eye_Star.Checked;
+                Settings.e.MagaHat = cb_MagaHat.Checked;
+                Settings.e.Character = cb_Character.SelectedIndex;
 
-                s.Gesture.HeadPat = cb_HeadPat.Checked;
-                s.Gesture.Excited = cb_Excited.Checked;
-                s.Gesture.Leaning = cb_Leaning.Checked;
-                s.Gesture.BellyRub = cb_BellyRub.Checked;
-                s.Gesture.Awoo = cb_Awoo.Checked;
-                s.Gesture.Spammable = cb_Spammable.Checked;
-                s.Gesture.EarWiggle = cb_EarWiggle.Checked;
-                s.Gesture.DragHand = cb_DragHand.Checked;
-                s.Gesture.Doze = cb_Doze_Gesture.SelectedIndex;
-                s.Gesture.Dizzy = cb_Dizzy.Checked;
+                Settings.Gesture.HeadPat = cb_HeadPat.Checked;
+                Settings.Gesture.Excited = cb_Excited.Checked;
+                Settings.Gesture.Leaning = cb_Leaning.Checked;
+                Settings.Gesture.BellyRub = cb_BellyRub.Checked;
+                Settings.Gesture.Awoo = cb_Awoo.Checked;
+                Settings.Gesture.Spammable = cb_Spammable.Checked;
+                Settings.Gesture.EarWiggle = cb_EarWiggle.Checked;
+                Settings.Gesture.DragHand = cb_DragHand.Checked;
+                Settings.Gesture.Doze = cb_Doze_Gesture.SelectedIndex;
+                Settings.Gesture.Dizzy = cb_Dizzy.Checked;
 
-                s.Physics.VelocityMultiplier = (double)v_VelocityMultiplier.Value;
+                Settings.Physics.VelocityMultiplier = (double)v_VelocityMultiplier.Value;
 
                 // ValueUpdated is set before the save, telling the other side to pick up the new
                 // values.
-                s.ValueUpdated = true;
-                q.Save();
+                Settings.ValueUpdated = true;
+                SettingsFile.Save();
             }
 
             private void lbl_PackagesInstalled_Click(object sender, EventArgs e)

@@ -10,7 +10,7 @@ using Application = UnityEngine.Application;
 namespace FentaVo
 {
     /// <summary>
-    /// Places and styles the player window through Win32 from s.General.
+    /// Places and styles the player window through Win32 from Settings.General.
     /// </summary>
     public class WindowsSetting : MonoBehaviour
     {
@@ -55,16 +55,16 @@ namespace FentaVo
         /// </summary>
         public void InitBasic()
         {
-            int size = WindowSizes[s.General.WindowSize];
-            Rectangle area = GetDisplays()[s.General.TargetMontior].WorkingArea;
+            int size = WindowSizes[Settings.General.WindowSize];
+            Rectangle area = GetDisplays()[Settings.General.TargetMontior].WorkingArea;
             GetWindowRect(MyIntPtr, out var rect);
             int x = Math.Max(area.Left, Math.Min(rect.Left, area.Right - size));
-            SetWindowPos(MyIntPtr, s.General.WindowPinTo == 0 ? HWND_TOPMOST : HWND_BOTTOM, x, area.Bottom - size, size, size, 0);
+            SetWindowPos(MyIntPtr, Settings.General.WindowPinTo == 0 ? HWND_TOPMOST : HWND_BOTTOM, x, area.Bottom - size, size, size, 0);
 
             int style = GetWindowLong(MyIntPtr, GWL_EXSTYLE);
-            SetWindowLong(MyIntPtr, GWL_EXSTYLE, s.General.ClickThrough == 1 ? style | WS_EX_LAYERED | WS_EX_TRANSPARENT : style & ~WS_EX_TRANSPARENT);
+            SetWindowLong(MyIntPtr, GWL_EXSTYLE, Settings.General.ClickThrough == 1 ? style | WS_EX_LAYERED | WS_EX_TRANSPARENT : style & ~WS_EX_TRANSPARENT);
 
-            Application.targetFrameRate = TickRates[s.General.TickRate];
+            Application.targetFrameRate = TickRates[Settings.General.TickRate];
         }
 
         public static void ShowWindow() => ShowWindow(MyIntPtr, SW_SHOW);
