@@ -23,19 +23,10 @@ namespace FentaVo
         /// </summary>
         public static async void Prompt()
         {
-            int p;
             // The blur path needs Windows 10 version 1803 (build 17134) or later. On any other
             // version, or an older build, the form uses a plain grey background and no sidebar
             // overlay.
-            if ((JCS.OSVersionInfo.MajorVersion != 10) || (JCS.OSVersionInfo.BuildVersion < 17134))
-            {
-                p = 0;
-            }
-            else
-            {
-                p = 1;
-            }
-            useBlur = (p != 0) ? true : false;
+            useBlur = (JCS.OSVersionInfo.MajorVersion == 10) && (JCS.OSVersionInfo.BuildVersion >= 17134);
 
             // isStarted is set before the thread starts. A second call that arrives before the
             // form's window exists shows nothing: the form is shown once its loop starts.
@@ -164,13 +155,13 @@ namespace FentaVo
             /// </summary>
             public void ShowForm()
             {
-                if (useBlur) Developer_Menu.Show();
+                if (useBlur) Overlay.Show();
                 Show();
             }
 
             public void HideForm()
             {
-                if (useBlur) Developer_Menu.Hide();
+                if (useBlur) Overlay.Hide();
                 Hide();
             }
 
@@ -218,23 +209,23 @@ namespace FentaVo
             {
                 AccentPolicy accentPolicy = new AccentPolicy();
 
-                accentPolicy.AccentState = AccentState2.ACCENT_INVALID_STATE;
+                accentPolicy.AccentState = AccentState.ACCENT_INVALID_STATE;
                 accentPolicy.GradientColor = 0x78E8E8E8;
                 // The flags are only set when the taskbar colour is ignored; otherwise they stay
                 // 0. The constructor passes false, so the flags are 0 there.
                 if (IgnoreTaskbarColor) accentPolicy.AccentFlags = 480;
 
                 // AccentPolicy holds four 4-byte fields laid out in order, so SizeOfData is 16.
-                int accentAsize = Marshal.SizeOf(accentPolicy);
+                int accentSize = Marshal.SizeOf(accentPolicy);
 
-                IntPtr accentPointer = Marshal.AllocHGlobal(accentAsize);
+                IntPtr accentPointer = Marshal.AllocHGlobal(accentSize);
 
                 Marshal.StructureToPtr(accentPolicy, accentPointer, false);
 
                 WindowCompositionData Data = new WindowCompositionData
                 {
                     Attribute = WindowCompositionAttribute.WCA_ACCENT_POLICY,
-                    SizeOfData = accentAsize,
+                    SizeOfData = accentSize,
                     Data = accentPointer
                 };
 
@@ -243,7 +234,7 @@ namespace FentaVo
                 Marshal.FreeHGlobal(accentPointer);
             }
 
-            internal enum AccentState2
+            internal enum AccentState
             {
                 ACCENT_DISABLED = 0,
                 ACCENT_ENABLE_GRADIENT = 1,
@@ -258,7 +249,7 @@ namespace FentaVo
             /// </summary>
             internal struct AccentPolicy
             {
-                public AccentState2 AccentState;
+                public AccentState AccentState;
                 public Int32 AccentFlags;
                 public Int32 GradientColor;
                 public Int32 AnimationId;
@@ -296,7 +287,7 @@ namespace FentaVo
             public Font Font_11 = new System.Drawing.Font("Microsoft Sans Serif", 11f);
             public Font Font_8 = new System.Drawing.Font("Microsoft Sans Serif", 8f);
 
-            SidebarForm Developer_Menu;
+            SidebarForm Overlay;
 
             Button btn_Close;
             Panel pnl_TopBar, pnl_BottomBar;
@@ -308,14 +299,14 @@ namespace FentaVo
 
             /// <summary>
             /// The overlay must exist before InitializeComponents runs, because InitializeForm,
-            /// InitializeTopBar and InitializeSidebar all read Developer_Menu when blur is on.
+            /// InitializeTopBar and InitializeSidebar all read Overlay when blur is on.
             /// </summary>
             public SettingsForm()
             {
                 if (useBlur)
                 {
-                    Developer_Menu = new SidebarForm();
-                    Developer_Menu.Show();
+                    Overlay = new SidebarForm();
+                    Overlay.Show();
                 }
 
                 // Layout is suspended while every panel is built and the DPI scaling is set, then
@@ -371,7 +362,7 @@ namespace FentaVo
                 // With Manual placement the form starts exactly over the overlay, so the two
                 // windows line up.
                 StartPosition = useBlur ? FormStartPosition.Manual : FormStartPosition.CenterScreen;
-                Location = useBlur ? Developer_Menu.Location : new Point(0, 0);
+                Location = useBlur ? Overlay.Location : new Point(0, 0);
 
                 MaximizeBox = false;
                 MinimizeBox = false;
@@ -394,9 +385,9 @@ namespace FentaVo
 
                 if (useBlur)
                 {
-                    Developer_Menu.MouseDown += new MouseEventHandler(Form_MouseDown);
-                    Developer_Menu.MouseMove += new MouseEventHandler(Form_MouseMove);
-                    Developer_Menu.MouseUp += new MouseEventHandler(Form_MouseUp);
+                    Overlay.MouseDown += new MouseEventHandler(Form_MouseDown);
+                    Overlay.MouseMove += new MouseEventHandler(Form_MouseMove);
+                    Overlay.MouseUp += new MouseEventHandler(Form_MouseUp);
                 }
                 else
                 {
@@ -460,7 +451,7 @@ namespace FentaVo
                 lbl_General.Click += new EventHandler(lbl_General_Click);
                 // Each label's handler is also attached to the matching overlay button, so a click
                 // works with or without blur.
-                if (useBlur) Developer_Menu.Button_General.Click += new EventHandler(lbl_General_Click);
+                if (useBlur) Overlay.Button_General.Click += new EventHandler(lbl_General_Click);
                 Controls.Add(lbl_General);
 
                 lbl_Sound = new Label()
@@ -472,7 +463,7 @@ namespace FentaVo
                     Location = new Point(30, 110)
                 };
                 lbl_Sound.Click += new EventHandler(lbl_Sound_Click);
-                if (useBlur) Developer_Menu.Button_Sound.Click += new EventHandler(lbl_Sound_Click);
+                if (useBlur) Overlay.Button_Sound.Click += new EventHandler(lbl_Sound_Click);
                 Controls.Add(lbl_Sound);
 
                 lbl_FX = new Label()
@@ -485,7 +476,7 @@ namespace FentaVo
                 };
                 Controls.Add(lbl_FX);
                 lbl_FX.Click += new EventHandler(lbl_FX_Click);
-                if (useBlur) Developer_Menu.Button_FX.Click += new EventHandler(lbl_FX_Click);
+                if (useBlur) Overlay.Button_FX.Click += new EventHandler(lbl_FX_Click);
 
                 lbl_Visual = new Label()
                 {
@@ -497,7 +488,7 @@ namespace FentaVo
                 };
                 Controls.Add(lbl_Visual);
                 lbl_Visual.Click += new EventHandler(lbl_Visual_Click);
-                if (useBlur) Developer_Menu.Button_Visual.Click += new EventHandler(lbl_Visual_Click);
+                if (useBlur) Overlay.Button_Visual.Click += new EventHandler(lbl_Visual_Click);
 
                 lbl_Gesture = new Label()
                 {
@@ -509,7 +500,7 @@ namespace FentaVo
                 };
                 Controls.Add(lbl_Gesture);
                 lbl_Gesture.Click += new EventHandler(lbl_Gesture_Click);
-                if (useBlur) Developer_Menu.Button_Gesture.Click += new EventHandler(lbl_Gesture_Click);
+                if (useBlur) Overlay.Button_Gesture.Click += new EventHandler(lbl_Gesture_Click);
 
                 lbl_Physics = new Label()
                 {
@@ -521,7 +512,7 @@ namespace FentaVo
                 };
                 Controls.Add(lbl_Physics);
                 lbl_Physics.Click += new EventHandler(lbl_Physics_Click);
-                if (useBlur) Developer_Menu.Button_Physics.Click += new EventHandler(lbl_Physics_Click);
+                if (useBlur) Overlay.Button_Physics.Click += new EventHandler(lbl_Physics_Click);
 
                 lbl_Packages = new Label()
                 {
@@ -533,7 +524,7 @@ namespace FentaVo
                 };
                 Controls.Add(lbl_Packages);
                 lbl_Packages.Click += new EventHandler(lbl_Packages_Click);
-                if (useBlur) Developer_Menu.Button_Packages.Click += new EventHandler(lbl_Packages_Click);
+                if (useBlur) Overlay.Button_Packages.Click += new EventHandler(lbl_Packages_Click);
 
                 // pnl_LeftBar is reassigned here, so the instance created at the field initializer
                 // is never added to the form.
@@ -1366,8 +1357,7 @@ namespace FentaVo
 
             protected override void WndProc(ref Message m)
             {
-                var m1 = m.Msg;
-                switch (m1)
+                switch (m.Msg)
                 {
                     // For Aero Themes
                     case WM_NCPAINT:
@@ -1408,7 +1398,7 @@ namespace FentaVo
                     // grabbing at (10,5) and moving to (14,8) shifts the form by (4,3). The
                     // overlay is then moved to the same spot so the two windows stay together.
                     Location = new Point(Location.X - newPoint.X + e.X, Location.Y - newPoint.Y + e.Y);
-                    if (useBlur) Developer_Menu.Location = Location;
+                    if (useBlur) Overlay.Location = Location;
                     Update();
                 }
             }
