@@ -13,8 +13,8 @@ namespace FentaVo
         public DesktopAwoo.Canvas.LoveMeterUI loveMeter;
         public bool OverrideBrick = false;
         public Transform Center;
-        Vector2 A;
-        Vector2 B;
+        Vector2 HeadAngle;
+        Vector2 PatPos;
         public Transform HeadCollider;
         Vector2 mousePos;
         public float HandDragLast = 0;
@@ -98,17 +98,17 @@ namespace FentaVo
                 // The direction from the centre to the cursor is normalised to length 30, so the
                 // look angle depends only on direction and never exceeds 30; a cursor far away
                 // gives the same angle as one just off to the side.
-                A = ((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) - (Vector2)Center.transform.position).normalized * 30;
+                HeadAngle = ((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition) - (Vector2)Center.transform.position).normalized * 30;
             }
             else
             {
-                A = Center.transform.position;
+                HeadAngle = Center.transform.position;
             }
-            cubicParameter.AngleXSecondary = A.x;
-            cubicParameter.AngleYSecondary = A.y;
-            cubicParameter.EyeX = A.x * 0.1f;
-            cubicParameter.EyeY = A.y * 0.1f;
-            cubicParameter.BodyAngleX = Mathf.Clamp(A.x * 0.23f, -6, 6);
+            cubicParameter.AngleXSecondary = HeadAngle.x;
+            cubicParameter.AngleYSecondary = HeadAngle.y;
+            cubicParameter.EyeX = HeadAngle.x * 0.1f;
+            cubicParameter.EyeY = HeadAngle.y * 0.1f;
+            cubicParameter.BodyAngleX = Mathf.Clamp(HeadAngle.x * 0.23f, -6, 6);
         }
 
         // Ear Fluff
@@ -165,13 +165,13 @@ namespace FentaVo
 
             mousePos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
             cubicParameter.AngleZSecondary = 0;
-            B = mousePos;
+            PatPos = mousePos;
             ColliderManager.Instance.HeadTop.transform.localScale = new Vector3(1.2f, 1.3f, 1);
             ColliderManager.Instance.EarLeft.transform.localScale = new Vector3(0.1f, 0.1f, 1);
             ColliderManager.Instance.EarRight.transform.localScale = new Vector3(0.1f, 0.1f, 1);
 
-            // B starts out equal to mousePos, so the first HeadPat frame sees no movement and the
-            // pat offset begins at (0,-5)*20.
+            // PatPos starts out equal to mousePos, so the first HeadPat frame sees no movement and
+            // the pat offset begins at (0,-5)*20.
             loveMeter.StartPat(mousePos.x);
         }
 
@@ -185,7 +185,7 @@ namespace FentaVo
 
             // Only horizontal cursor movement counts as stroking; vertical movement alone leaves
             // PatMoving off.
-            if (B.x != Camera.main.ScreenToWorldPoint(Input.mousePosition).x)
+            if (PatPos.x != Camera.main.ScreenToWorldPoint(Input.mousePosition).x)
             {
                 anime.SetBool("PatMoving", true);
             }
@@ -194,20 +194,20 @@ namespace FentaVo
                 anime.SetBool("PatMoving", false);
             }
 
-            B = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-            A = (B - mousePos + new Vector2(0, -5)) * 20;
-            cubicParameter.AngleX = A.x;
-            cubicParameter.AngleY = A.y;
-            cubicParameter.AngleZSecondary = Mathf.Clamp(A.x, -10, 10) * 4f;
-            cubicParameter.BodyAngleX = A.x * 4;
+            PatPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+            HeadAngle = (PatPos - mousePos + new Vector2(0, -5)) * 20;
+            cubicParameter.AngleX = HeadAngle.x;
+            cubicParameter.AngleY = HeadAngle.y;
+            cubicParameter.AngleZSecondary = Mathf.Clamp(HeadAngle.x, -10, 10) * 4f;
+            cubicParameter.BodyAngleX = HeadAngle.x * 4;
             // The inner clamp to 0..0.4 already lies within 0..2, so the ear value ranges from
             // -0.8 to 7.2, growing as the cursor moves inward past each ear's reference point.
-            cubicParameter.EarLeftSecondary = Mathf.Clamp(Mathf.Clamp(B.x - referencePoints.rp_EarLeft.transform.position.x, 0, 0.4f), 0, 2) * 20f - 0.8f;
-            cubicParameter.EarRightSecondary = Mathf.Clamp(Mathf.Clamp(referencePoints.rp_EarRight.transform.position.x - B.x, 0, 0.4f), 0, 2) * 20f - 0.8f;
+            cubicParameter.EarLeftSecondary = Mathf.Clamp(Mathf.Clamp(PatPos.x - referencePoints.rp_EarLeft.transform.position.x, 0, 0.4f), 0, 2) * 20f - 0.8f;
+            cubicParameter.EarRightSecondary = Mathf.Clamp(Mathf.Clamp(referencePoints.rp_EarRight.transform.position.x - PatPos.x, 0, 0.4f), 0, 2) * 20f - 0.8f;
 
             ColliderManager.Instance.Head.transform.localEulerAngles = new Vector3(0, 0, -cubicParameter.AngleZSecondary);
 
-            loveMeter.Patting(A.x);
+            loveMeter.Patting(HeadAngle.x);
         }
 
         // Head pat up, no longer patting
@@ -253,11 +253,11 @@ namespace FentaVo
             if (MoverState != BrickAction.BellyRub)
                 return;
 
-            A = (((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition)) - mousePos + new Vector2(0, -5)) * 20;
-            cubicParameter.AngleX = A.x;
-            cubicParameter.AngleYSecondary = A.y;
-            cubicParameter.AngleZSecondary = Mathf.Clamp(A.x, -10, 10) * 4;
-            cubicParameter.BodyAngleX = A.x * 4;
+            HeadAngle = (((Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition)) - mousePos + new Vector2(0, -5)) * 20;
+            cubicParameter.AngleX = HeadAngle.x;
+            cubicParameter.AngleYSecondary = HeadAngle.y;
+            cubicParameter.AngleZSecondary = Mathf.Clamp(HeadAngle.x, -10, 10) * 4;
+            cubicParameter.BodyAngleX = HeadAngle.x * 4;
         }
 
         // Mouse Up on Brick's Belly
@@ -416,7 +416,7 @@ namespace FentaVo
                 }
             }
 
-            float BrickSholderAngle = Mathf.Atan2(ShoulderLeftCollider.position.y - velPos.y, ShoulderLeftCollider.position.x - velPos.x) * 57.29578f;
+            float BrickSholderAngle = Mathf.Atan2(ShoulderLeftCollider.position.y - velPos.y, ShoulderLeftCollider.position.x - velPos.x) * Mathf.Rad2Deg;
 
             // Maps the shoulder-to-cursor angle onto the arm parameter, kept within -3.25..10. For
             // example, an angle of 0 with no DragAdditive gives 7.
@@ -538,7 +538,7 @@ namespace FentaVo
                     return;
                 }
             }
-            float BrickSholderAngle = Mathf.Atan2(ShoulderRightCollider.position.y - velPos.y, ShoulderRightCollider.position.x - velPos.x) * 57.29578f;
+            float BrickSholderAngle = Mathf.Atan2(ShoulderRightCollider.position.y - velPos.y, ShoulderRightCollider.position.x - velPos.x) * Mathf.Rad2Deg;
             // This shifts the atan2 result so the right arm's neutral angle sits near 0. Negative
             // angles are first moved into the 0..360 range. For example, -170 becomes 65 and 170
             // becomes 45.
