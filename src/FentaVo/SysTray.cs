@@ -129,11 +129,11 @@ namespace FentaVo
         /// rather than run inside Start.
         /// </summary>
         private async void RunTrayAsync() {
-            await Task.Run(new System.Action(this.RunTray));
+            await Task.Run(RunTray);
         }
 
         private void Start() {
-            this.RunTrayAsync();
+            RunTrayAsync();
         }
         #region Context
         public ApplicationContext context;
