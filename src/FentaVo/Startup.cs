@@ -969,7 +969,7 @@ namespace FentaVo
 
             Panel[] pnl_Divider;
 
-            Panel lvl_PackageSelection = new Panel();
+            Panel pnl_PackageSelection = new Panel();
 
             CancellationTokenSource ctSource;
             string[] browseList;
@@ -989,11 +989,11 @@ namespace FentaVo
 
                 Controls.Add(pnl_Packages);
 
-                lvl_PackageSelection = new Panel();
-                lvl_PackageSelection.BackColor = AcentColor;
-                lvl_PackageSelection.Parent = pnl_Packages;
-                lvl_PackageSelection.Location = new Point(20, 38);
-                lvl_PackageSelection.Size = new Size(75, 5);
+                pnl_PackageSelection = new Panel();
+                pnl_PackageSelection.BackColor = AcentColor;
+                pnl_PackageSelection.Parent = pnl_Packages;
+                pnl_PackageSelection.Location = new Point(20, 38);
+                pnl_PackageSelection.Size = new Size(75, 5);
 
                 lbl_PackagesInstalled = new Label()
                 {
@@ -1613,7 +1613,7 @@ namespace FentaVo
                 // The step is truncated toward zero by the int cast. Only the final step, with a
                 // share of at least 1, closes the last pixel.
                 pnl_LeftBar.Location = new Point(0, pnl_LeftBar.Location.Y + (int)((pos_leftbar - pnl_LeftBar.Location.Y) * i_LeftBar));
-                lvl_PackageSelection.Location = new Point(lvl_PackageSelection.Location.X + (int)((pos_rightbar - lvl_PackageSelection.Location.X) * i_RightBar), 38);
+                pnl_PackageSelection.Location = new Point(pnl_PackageSelection.Location.X + (int)((pos_rightbar - pnl_PackageSelection.Location.X) * i_RightBar), 38);
             }
             #endregion
         }
